@@ -1,0 +1,23 @@
+using FontAwesome.Sharp;
+using WeldeVio.Document_Converter;
+using WeldeVio.General;
+using WeldeVio.JobRelated;
+using WeldeVio.Verifications;
+using System.Net.NetworkInformation;
+
+namespace WeldeVio
+{
+    public class SettingsViewModel : ViewModelBase
+    {
+        private LandingWindowViewModel _landingWindowViewModel;
+
+        /// <summary>
+        /// Keeps the owning landing window view model; no settings are loaded when this is
+        /// constructed.
+        /// </summary>
+        public SettingsViewModel(LandingWindowViewModel landingWindowViewModel)
+        {
+            _landingWindowViewModel = landingWindowViewModel;
+        }
+    }
+}
