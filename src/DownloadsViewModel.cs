@@ -1,5 +1,3 @@
-using FontAwesome.Sharp;
-using WeldeVio.DownloadRelated;
 using WeldeVio.General;
 
 namespace WeldeVio

@@ -1,10 +1,5 @@
-using FontAwesome.Sharp;
-using WeldeVio.DLL;
 using WeldeVio.ExportClasses;
-using WeldeVio.ExportDataHandling;
-using WeldeVio.ExportFromLocalFile;
 using WeldeVio.General;
-using WeldeVio.JobRelated;
 using WeldeVio.Views;
 using System;
 using System.Collections.Generic;

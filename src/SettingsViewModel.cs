@@ -1,8 +1,4 @@
-using FontAwesome.Sharp;
-using WeldeVio.Document_Converter;
 using WeldeVio.General;
-using WeldeVio.JobRelated;
-using WeldeVio.Verifications;
 using System.Net.NetworkInformation;
 
 namespace WeldeVio

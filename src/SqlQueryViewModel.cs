@@ -1,6 +1,4 @@
-using FontAwesome.Sharp;
 using WeldeVio.General;
-using WeldeVio.JobRelated;
 
 namespace WeldeVio
 {

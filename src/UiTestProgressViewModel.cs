@@ -1,7 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using static WeldeVio.ValidationAndTests;
+using static WeldeVio.General.ValidationAndTests;
 using static WeldeVio.ConnectionTestViewModel;
 
 namespace WeldeVio

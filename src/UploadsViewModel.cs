@@ -1,7 +1,4 @@
-using FontAwesome.Sharp;
 using WeldeVio.General;
-using WeldeVio.JobRelated;
-using WeldeVio.UploadRelated;
 
 namespace WeldeVio
 {

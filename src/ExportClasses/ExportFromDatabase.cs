@@ -139,9 +139,10 @@ namespace WeldeVio.ExportClasses
         {
             string[] names;
             string[] configRows = (File.ReadAllText(ConfigurationManager.AppSettings.Get("SQLQueriesFile"))).Split(';');
-            // Odd positions hold the names; ".csv" is stripped so "Sales.csv" becomes "Sales".
+            // Odd positions hold the names; flags and ".csv" are stripped so "Sales.csv:DoNotWriteFile"
+            // becomes "Sales", the name that ExportData reports progress under.
             names = configRows.Where((value, index) => (index + 1) % 2 == 0).ToArray();
-            names = names.Select(s => s.Trim().Replace(".csv", "")).ToArray();
+            names = names.Select(s => s.Split(':')[0].Trim().Replace(".csv", "")).ToArray();
             return names;
         }
         string[] GetSConfigQueriesNames()
