@@ -13,7 +13,7 @@ namespace WeldeVio.ExportClasses
         /// </summary>
         public void DoExports(System.Collections.ObjectModel.ObservableCollection<QueryCommand> queryCommands = null)
         {
-            ExportFromDatabase export = new ExportFromDatabase();
+            ExportFromDatabase export = new ExportFromDatabase { backgroundWorker = new System.ComponentModel.BackgroundWorker { WorkerReportsProgress = true } };
             string erp_system = ConfigurationManager.AppSettings.Get("ERP");
             // Matching is exact and case-sensitive, so the ERP value must equal one of these
             // labels character for character.
