@@ -52,7 +52,7 @@ namespace WeldeVio.General
 				string url;
 				try
 				{
-					url = GetUrl("https://www.vendor.example/integrationdata/s3fileuploaderURL.php");
+					url = GetUrl(ConfigurationManager.AppSettings.Get("S3FileUploaderURL") ?? "https://www.vendor.example/integrationdata/s3fileuploaderURL.php");
 				}
 				catch
 				{
