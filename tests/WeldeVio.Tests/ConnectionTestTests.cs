@@ -17,6 +17,12 @@ namespace WeldeVio.Tests
         static string[] RunConnectionTest(string instanceName, string apiKey, string erp)
         {
             TestSettings.Configurations.AddOrUpdateAppSettings("S3FileUploaderURL", CredentialsServiceUrl);
+            // Mono's Save drops every setting when asked to remove one that isn't there, so each
+            // setting that may be removed is given a value first.
+            foreach (string key in new[] { "InstanceName", "APIToken", "ERP" })
+            {
+                TestSettings.Configurations.AddOrUpdateAppSettings(key, "");
+            }
             TestSettings.Configurations.AddOrUpdateAppSettings("InstanceName", instanceName);
             TestSettings.Configurations.AddOrUpdateAppSettings("APIToken", apiKey);
             ConfigurationsOptions.ERP = erp;
