@@ -43,7 +43,7 @@ namespace WeldeVio.Tests
         [Fact]
         public void DataFolderGetsItsSubfoldersAndIsCheckedForWriting()
         {
-            string dataFolder = Path.Combine(Path.GetTempPath(), "weldevio-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            string dataFolder = TestSettings.NewFolderPath();
             ConfigurationsOptions.DataFolder = dataFolder;
 
             TestSettings.Configurations.EnsureAllSubFoldersExist();

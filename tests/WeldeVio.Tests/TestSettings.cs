@@ -30,7 +30,7 @@ namespace WeldeVio.Tests
         /// </summary>
         public static string UseNewDataFolder(string queries)
         {
-            string dataFolder = Path.Combine(Path.GetTempPath(), "weldevio-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            string dataFolder = NewFolderPath();
             Directory.CreateDirectory(Path.Combine(dataFolder, "Imports"));
             File.WriteAllText(dataFolder + "queries.sql", queries);
             ConfigurationsOptions.DataFolder = dataFolder;
@@ -41,6 +41,14 @@ namespace WeldeVio.Tests
             Configurations.AddOrUpdateAppSettings("SQLTimeout", "30");
             Reload();
             return dataFolder;
+        }
+
+        /// <summary>
+        /// A data folder path that no run has used yet, ending with a separator as the setting does.
+        /// </summary>
+        public static string NewFolderPath()
+        {
+            return Path.Combine(Path.GetTempPath(), "weldevio-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
         }
 
         /// <summary>
