@@ -31,9 +31,9 @@ namespace WeldeVio.ExportClasses
             var server = ConfigurationManager.AppSettings.Get("Server");
             var databaseName = ConfigurationManager.AppSettings.Get("DatabaseName");
             var userName = ConfigurationManager.AppSettings.Get("UserName");
-            // The stored password is HTML-decoded, so entity-encoded characters in the config
-            // become literal before being placed in the connection string.
-            var password = WebUtility.HtmlDecode(ConfigurationManager.AppSettings.Get("Password"));
+            // The stored password is decrypted and HTML-decoded, so entity-encoded characters in the
+            // config become literal before being placed in the connection string.
+            var password = WebUtility.HtmlDecode(BCEngine.Decrypt(ConfigurationManager.AppSettings.Get("Password")));
             var timeoutSeconds = ConfigurationManager.AppSettings.Get("SQLTimeout");
             var connectionStringHandling = "";
 
@@ -41,7 +41,7 @@ namespace WeldeVio.ExportClasses
 
             if (authenticationType.ToLower() == "custom connection string")
             {
-                connectionStringHandling = ConfigurationManager.AppSettings.Get("ConnectionString");
+                connectionStringHandling = BCEngine.Decrypt(ConfigurationManager.AppSettings.Get("ConnectionString"));
             }
 
             //SQL connection handling

@@ -35,7 +35,7 @@ namespace WeldeVio.General
 			string region = ConfigurationManager.AppSettings.Get("Region");
 
 			instanceName = ConfigurationManager.AppSettings.Get("InstanceName");
-			apiToken = ConfigurationManager.AppSettings.Get("APIToken");
+			apiToken = BCEngine.Decrypt(ConfigurationManager.AppSettings.Get("APIToken"));
 
 			if (apiToken == null || instanceName == null)
 			{

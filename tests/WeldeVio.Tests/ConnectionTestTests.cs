@@ -19,12 +19,12 @@ namespace WeldeVio.Tests
             TestSettings.Configurations.AddOrUpdateAppSettings("S3FileUploaderURL", CredentialsServiceUrl);
             // Mono's Save drops every setting when asked to remove one that isn't there, so each
             // setting that may be removed is given a value first.
-            foreach (string key in new[] { "InstanceName", "APIToken", "ERP" })
+            foreach (string key in new[] { "InstanceName", "ApiToken", "ERP" })
             {
                 TestSettings.Configurations.AddOrUpdateAppSettings(key, "");
             }
             TestSettings.Configurations.AddOrUpdateAppSettings("InstanceName", instanceName);
-            TestSettings.Configurations.AddOrUpdateAppSettings("APIToken", apiKey);
+            ConfigurationsOptions.ApiToken = apiKey;
             ConfigurationsOptions.ERP = erp;
             TestSettings.Reload();
             // The view model starts its tests when it is made; Run returns once its worker has ended.

@@ -37,7 +37,7 @@ namespace WeldeVio.Tests
             ConfigurationsOptions.SQLQueriesFile = dataFolder + "queries.sql";
             ConfigurationsOptions.ConnectionType = "ODBC";
             ConfigurationsOptions.AuthenticationType = "Custom Connection String";
-            Configurations.AddOrUpdateAppSettings("ConnectionString", OdbcConnectionString);
+            ConfigurationsOptions.ConnectionString = OdbcConnectionString;
             Configurations.AddOrUpdateAppSettings("SQLTimeout", "30");
             Reload();
             return dataFolder;
