@@ -180,7 +180,7 @@ namespace WeldeVio.General
                 {
                     var stream = await response.Content.ReadAsStreamAsync();
                     var fileInfo = new System.IO.FileInfo(fileName);
-                    using (var fileStream = fileInfo.OpenWrite())
+                    using (var fileStream = fileInfo.Create())
                     {
                         await stream.CopyToAsync(fileStream);
                     }
