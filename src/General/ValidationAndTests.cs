@@ -54,7 +54,8 @@ namespace WeldeVio.General
 
         public bool ConfirmUserRuleAccessToSpesifiedLoaction(string path)
         {
-            string userName = WindowsIdentity.GetCurrent().Name;
+            WindowsPrincipal principal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
+            string userName = principal.Identity.Name;
             DirectoryInfo directoryInfo = new DirectoryInfo(path);
 
             DirectorySecurity directorySecurity = directoryInfo.GetAccessControl(AccessControlSections.All);
@@ -62,7 +63,8 @@ namespace WeldeVio.General
 
             foreach (AuthorizationRule rule in rules)
             {
-                if (rule.IdentityReference.Value.Equals(userName, StringComparison.CurrentCultureIgnoreCase))
+                // A rule may name the user or one of the user's groups.
+                if (rule.IdentityReference.Value.Equals(userName, StringComparison.CurrentCultureIgnoreCase) || principal.IsInRole(rule.IdentityReference.Value))
                 {
                     FileSystemAccessRule fsRule = (FileSystemAccessRule)rule;
                     if ((fsRule.FileSystemRights & FileSystemRights.WriteData) > 0 && fsRule.AccessControlType != AccessControlType.Deny)
@@ -70,7 +72,8 @@ namespace WeldeVio.General
                         Console.WriteLine(String.Format("{0} has write access to {1}", userName, path));
                         return true;
                     }
-                    else
+                    // A rule without write rights says nothing of write access; the next rule may grant it.
+                    else if ((fsRule.FileSystemRights & FileSystemRights.WriteData) > 0)
                     {
                         Logging.Log(String.Format("{0} does not have write access to {1}", userName, path));
                         Console.WriteLine(String.Format("{0} does not have write access to {1}", userName, path));
