@@ -135,6 +135,8 @@ namespace WeldeVio
             // Set before the worker starts so the export class sees a run in progress from the
             // first step.
             ExportState.Running = true; // set Export.Running to be true which will then be used to set the forang backgroundworker bussy bool
+            // Set before the worker starts, so a second click finds the command unavailable.
+            BussyRunningExports = true; //set here so teh "Run Exports" button is dedactivated when exports are running
 
             // A fresh worker per run avoids stacking event handlers onto one reused instance.
             exportFromDatabase.backgroundWorker = new BackgroundWorker();
@@ -148,10 +150,6 @@ namespace WeldeVio
 
         private void backgroundWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-
-            // Set on the worker thread; the button only updates when the command's can-execute
-            // state is next requeried.
-            BussyRunningExports = true; //set here so teh "Run Exports" button is dedactivated when exports are running
 
             // The ERP name must match one of these case labels exactly, including spacing and
             // case; anything else is only logged.
@@ -217,12 +215,16 @@ namespace WeldeVio
         }
 
         /// <summary>
-        /// Clears the busy flag even if the export threw, so the button becomes available again;
-        /// ExportState.Running is not reset here.
+        /// Clears the busy flag even if the export threw, so the button becomes available again, and
+        /// logs that error; ExportState.Running is not reset here.
         /// </summary>
         private void BackgroundWorker_Completed(object sender, RunWorkerCompletedEventArgs e)
         {
             BussyRunningExports = false;
+            if (e.Error != null)
+            {
+                Logging.Log("Export failed: " + e.Error.ToString());
+            }
         }
     }
 }

@@ -173,8 +173,8 @@ namespace WeldeVio.ExportClasses
 
             dynamic myConnection = null;
             // The connection is created once and reused; an empty query entry ends the whole run,
-            // including any pairs after it.
-            for (int i = 0; i < sqlCommands.Length; i += 2)
+            // including any pairs after it, and a last query without a name is not run.
+            for (int i = 0; i + 1 < sqlCommands.Length; i += 2)
             {
                 if (myConnection == null)
                     myConnection = OpenConnection();
@@ -244,6 +244,9 @@ namespace WeldeVio.ExportClasses
                         if (doNotWriteSetting > -1)
                         {
                             Logging.Log("DoNotWriteFileSetting enabled for file: " + fileName);
+                            queryCommand.Status = "Success";
+                            queryCommand.Response = "DoNotWriteFileSetting enabled for file: " + fileName;
+                            backgroundWorker.ReportProgress(10 * i, queryCommand);
                         }
                         else
                         {
