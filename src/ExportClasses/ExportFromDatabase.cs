@@ -131,14 +131,14 @@ namespace WeldeVio.ExportClasses
         string[] GetSqlQueries()
         {
             string[] queries;
-            string[] configRows = (File.ReadAllText(ConfigurationManager.AppSettings.Get("SQLQueriesFile"))).Split(';');
+            string[] configRows = File.ReadAllText(ConfigurationManager.AppSettings.Get("SQLQueriesFile")).Split(';');
             queries = configRows.Where((value, index) => index % 2 == 0).ToArray();
             return queries;
         }
         public string[] GetSqlQueriesNames()
         {
             string[] names;
-            string[] configRows = (File.ReadAllText(ConfigurationManager.AppSettings.Get("SQLQueriesFile"))).Split(';');
+            string[] configRows = File.ReadAllText(ConfigurationManager.AppSettings.Get("SQLQueriesFile")).Split(';');
             // Odd positions hold the names; flags and ".csv" are stripped so "Sales.csv:DoNotWriteFile"
             // becomes "Sales", the name that ExportData reports progress under.
             names = configRows.Where((value, index) => (index + 1) % 2 == 0).ToArray();
@@ -149,7 +149,7 @@ namespace WeldeVio.ExportClasses
         {
             string[] names;
 
-            names = ConfigurationManager.AppSettings.Get("DataTypes").Split(',').ToArray();
+            names = ConfigurationManager.AppSettings.Get("DataTypes").Split(',');
 
             return names;
         }
@@ -160,11 +160,11 @@ namespace WeldeVio.ExportClasses
         public void ExportData()
         {
             string connectionType = ConfigurationManager.AppSettings.Get("ConnectionType");
-            string[] sqlCommands = (File.ReadAllText(ConfigurationManager.AppSettings.Get("SQLQueriesFile"))).Split(';');
+            string[] sqlCommands = File.ReadAllText(ConfigurationManager.AppSettings.Get("SQLQueriesFile")).Split(';');
 
             for (int i = 0; i < sqlCommands.Length; i += 2)
             {
-                if (sqlCommands[i].ToString().Trim() == "")
+                if (sqlCommands[i].Trim() == "")
                 {
                     Logging.Log("No more SQL commands found to execute.");
                     break;
@@ -179,7 +179,7 @@ namespace WeldeVio.ExportClasses
                 if (myConnection == null)
                     myConnection = OpenConnection();
 
-                if (sqlCommands[i].ToString().Trim() == "")
+                if (sqlCommands[i].Trim() == "")
                 {
                     Logging.Log("No more SQL commands found to execute.");
                     break;
@@ -191,7 +191,7 @@ namespace WeldeVio.ExportClasses
                     // "Items.csv:ProcessImages" or "Items.csv:DoNotWriteFile"; flags must match
                     // exactly.
                     string[] sqlCommandName = sqlCommands[i + 1].Split(':');
-                    string query_name = sqlCommandName[0].ToString().Trim().Replace(".csv", "");
+                    string query_name = sqlCommandName[0].Trim().Replace(".csv", "");
                     QueryCommand queryCommand = new QueryCommand();
                     queryCommand.QueryName = query_name;
                     queryCommand.Query = sqlCommands[i];
@@ -204,15 +204,15 @@ namespace WeldeVio.ExportClasses
                     // Names containing sale, invoice, quote or credit get a minute-level timestamp
                     // so each run keeps its own file, e.g. Sales_202401311530.csv; two runs in the
                     // same minute overwrite that file.
-                    if (sqlCommandName[0].ToString().Trim().ToLower().Contains("sale") || sqlCommandName[0].ToString().Trim().ToLower().Contains("invoice")
-                        || sqlCommandName[0].ToString().Trim().ToLower().Contains("quote") || sqlCommandName[0].ToString().Trim().ToLower().Contains("credit"))
+                    if (sqlCommandName[0].Trim().ToLower().Contains("sale") || sqlCommandName[0].Trim().ToLower().Contains("invoice")
+                        || sqlCommandName[0].Trim().ToLower().Contains("quote") || sqlCommandName[0].Trim().ToLower().Contains("credit"))
                     {
-                        fileName = ConfigurationsOptions.DataFolder + "Imports\\" + sqlCommandName[0].ToString().Trim().Replace(".csv", "") + "_" + DateTime.Now.ToString("yyyyMMddHHmm") + ".csv";
+                        fileName = ConfigurationsOptions.DataFolder + "Imports\\" + sqlCommandName[0].Trim().Replace(".csv", "") + "_" + DateTime.Now.ToString("yyyyMMddHHmm") + ".csv";
                     }
                     else
                     {
                         // Other files keep a fixed name and are replaced on every run.
-                        fileName = ConfigurationsOptions.DataFolder + "Imports\\" + sqlCommandName[0].ToString().Trim().Replace(".csv", "") + ".csv";
+                        fileName = ConfigurationsOptions.DataFolder + "Imports\\" + sqlCommandName[0].Trim().Replace(".csv", "") + ".csv";
                     }
 
                     try
@@ -225,17 +225,17 @@ namespace WeldeVio.ExportClasses
                         {
                             CloseConnectionIfOpen(myConnection);
                             myConnection.Open();
-                            Logging.Log(string.Format("Processing images", Array.Empty<object>()));
+                            Logging.Log("Processing images");
                             // Image extraction always uses SqlCommand, so ProcessImages only works
                             // with a SQL connection; with ODBC it throws and the query is reported
                             // as Failed.
-                            SqlCommand command2 = new SqlCommand(sqlCommands[i], myConnection);
-                            command2.CommandTimeout = int.Parse(ConfigurationManager.AppSettings.Get("SQLTimeout"));
-                            SqlDataReader reader2 = command2.ExecuteReader();
+                            SqlCommand imageCommand = new SqlCommand(sqlCommands[i], myConnection);
+                            imageCommand.CommandTimeout = int.Parse(ConfigurationManager.AppSettings.Get("SQLTimeout"));
+                            SqlDataReader imageReader = imageCommand.ExecuteReader();
                             // Call Read before accessing data.
-                            while (reader2.Read())
+                            while (imageReader.Read())
                             {
-                                WriteDataToFile.ReadImageAndSaveImage(reader2);
+                                WriteDataToFile.ReadImageAndSaveImage(imageReader);
                             }
                         }
 
