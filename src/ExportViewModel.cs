@@ -198,19 +198,19 @@ namespace WeldeVio
         /// </summary>
         private void BackgroundWorker_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            QueryCommand testQuery = (QueryCommand)e.UserState;
+            QueryCommand reportedQuery = (QueryCommand)e.UserState;
 
             // Replacing the row by name keeps one entry per query; the updated row moves to the
             // end of the list.
-            if (QueryCommands.Where(x => x.QueryName == testQuery.QueryName).ToList().Count() > 0)
+            if (QueryCommands.Any(x => x.QueryName == reportedQuery.QueryName))
             {
-                QueryCommand existing = QueryCommands.First(x => x.QueryName == testQuery.QueryName);
+                QueryCommand existing = QueryCommands.First(x => x.QueryName == reportedQuery.QueryName);
                 QueryCommands.Remove(existing);
-                QueryCommands.Add(testQuery);
+                QueryCommands.Add(reportedQuery);
             }
             else
             {
-                QueryCommands.Add(testQuery);
+                QueryCommands.Add(reportedQuery);
             }
         }
 

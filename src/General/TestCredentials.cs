@@ -13,8 +13,8 @@ namespace WeldeVio.General
 
 		public Boolean? TestCognitoCredentials()
 		{
-			var filePusher = new FileExchanger();
-			string result = filePusher.GetTemporaryCredentials();
+			var fileExchanger = new FileExchanger();
+			string result = fileExchanger.GetTemporaryCredentials();
 
 			if (result == null)
 			{

@@ -140,8 +140,7 @@ namespace WeldeVio.General
         {
             if (IsUpdateAvialble())
             {
-                string path;
-                path = AppDomain.CurrentDomain.BaseDirectory;
+                string path = AppDomain.CurrentDomain.BaseDirectory;
                 try
                 {
                     if (await SaveDataIntoLocalFolder(DownloadUrl, (path + "TelrenixUniversalIntegrationPlatform.msi")))
